@@ -36,7 +36,7 @@ namespace InstallerAPI.Extensions
                 case RelatedOperation.MinorUpdate:
                 case RelatedOperation.MajorUpgrade:
                     return (ChosenPath)(state == InstallationState.DetectedPresent ? chosenPath : ChosenPath.SelfUninstall);
-                case RelatedOperation.Removal:
+                case RelatedOperation.Remove:
                     // Example: when the product is present, initial path Edit keeps chosenPath and
                     // any other initial path gives MajorUpgrade. When it is absent the result is
                     // InstallMajorUpgrade whatever the paths.
