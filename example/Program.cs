@@ -27,7 +27,7 @@ namespace InstallerAPI.Example
             }
 
             // Burn starts a bootstrapper application from native code, so there is no entry
-            // assembly; without this the program's own exports would be found twice.
+            // assembly; this does the same.
             Assembly.SetEntryAssembly(null);
             var engine = (ConsoleEngine)Mef.GetService<IEngineWrapper>();
             engine.LogLevel = args[4].ToEnumValue<SeverityLevel>();

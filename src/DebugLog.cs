@@ -112,8 +112,14 @@ namespace InstallerAPI
                     // The file is opened and closed for each line, so no file handle is held
                     // between writes.
                     var file = new TextFileLog(IO.Path.Combine(_logPath, _fileName));
-                    file.WriteLine(msg);
-                    file.Close();
+                    try
+                    {
+                        file.WriteLine(msg);
+                    }
+                    finally
+                    {
+                        file.Close();
+                    }
                 }
             }
         }
@@ -125,8 +131,14 @@ namespace InstallerAPI
                 if (_logPath.IsNotNullOrWhiteSpace())
                 {
                     var file = new TextFileLog(IO.Path.Combine(_logPath, _fileName));
-                    file.WriteWithoutDataLine(msg);
-                    file.Close();
+                    try
+                    {
+                        file.WriteWithoutDataLine(msg);
+                    }
+                    finally
+                    {
+                        file.Close();
+                    }
                 }
             }
         }

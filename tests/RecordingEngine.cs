@@ -1,11 +1,10 @@
 /*
  * The engine that the tests export, as a bootstrapper application exports its wrapper of Burn's
- * engine: it records each line with its level. Find clears the entry assembly first, as under
- * Burn, which starts a bootstrapper application from native code.
+ * engine: it records each line with its level. The test program stays the entry assembly, so Mef
+ * reads its folder and the assembly itself, and must still find the engine once.
  */
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using System.Reflection;
 using InstallerAPI.Common;
 using InstallerAPI.Enumeration;
 using InstallerAPI.MefImpl;
@@ -27,7 +26,6 @@ namespace InstallerAPI.Tests
 
         public static RecordingEngine Find(SeverityLevel level = SeverityLevel.Information)
         {
-            Assembly.SetEntryAssembly(null);
             var engine = (RecordingEngine)Mef.GetService<IEngineWrapper>();
             engine.Lines.Clear();
             engine.LogLevel = level;

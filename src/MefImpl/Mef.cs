@@ -171,7 +171,7 @@ namespace InstallerAPI.MefImpl
         {
             // Shared by the three calls so that no folder or assembly is cataloged twice. If the
             // entry assembly and this library share a folder, only one DirectoryCatalog is made,
-            // but each assembly still gets its own AssemblyCatalog.
+            // and an assembly that it reads gets no AssemblyCatalog of its own.
             ICollection<string> assemblyList = new List<string>();
             ICollection<string> directories = new List<string>();
 
@@ -216,7 +216,11 @@ namespace InstallerAPI.MefImpl
                     yield return new DirectoryCatalog(directory);
                 }
 
-                if (!assemblyList.Contains(assembly.FullName))
+                // A .dll in a listed folder is already read by that folder's DirectoryCatalog.
+                var isInDirectoryCatalog = directories.Contains(directory) &&
+                                           System.IO.Path.GetExtension(assembly.Location)
+                                                 .Equals(@".dll", StringComparison.OrdinalIgnoreCase);
+                if (!isInDirectoryCatalog && !assemblyList.Contains(assembly.FullName))
                 {
                     assemblyList.Add(assembly.FullName);
                     yield return new AssemblyCatalog(assembly);
