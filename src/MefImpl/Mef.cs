@@ -75,16 +75,11 @@ namespace InstallerAPI.MefImpl
             string errorMessage
         )
         {
-            // Each flag is true only when the engine log level could be read and equals Trace. The
-            // flags set how detailed the first report is, whether a dialog shows and whether the
-            // report is logged.
-            var getEngineLogLevel = ExceptionExtensions.GetEngineLogLevel(out var engineLogLevel, engine);
-
-            var getEngineLogLevelIsTrace = getEngineLogLevel && engineLogLevel == SeverityLevel.Trace;
-
-            var getEngineLogLevelIsTrace1 = getEngineLogLevel && engineLogLevel == SeverityLevel.Trace;
-
-            var getEngineLogLevelIsTrace2 = getEngineLogLevel && engineLogLevel == SeverityLevel.Trace;
+            // True only when the engine log level could be read and equals Trace. It sets how
+            // detailed the first report is, whether a dialog shows and whether the report is
+            // logged.
+            var isTrace = ExceptionExtensions.GetEngineLogLevel(out var engineLogLevel, engine) &&
+                          engineLogLevel == SeverityLevel.Trace;
 
             // Set before the try so that the out value is the fallback on every catch path.
             result = @default;
@@ -101,9 +96,9 @@ namespace InstallerAPI.MefImpl
             catch (AggregateException aggregateException)
             {
                 aggregateException.HandleException(engine, errorMessage,
-                    isVerbose: getEngineLogLevelIsTrace2,
-                    showErrorDialog: getEngineLogLevelIsTrace1,
-                    writeToLog: getEngineLogLevelIsTrace);
+                    isVerbose: isTrace,
+                    showErrorDialog: isTrace,
+                    writeToLog: isTrace);
 
                 // Here and in the catches below, the detail items (inner exceptions, composition
                 // errors with element name and description, root causes, loader exceptions) are
@@ -114,9 +109,9 @@ namespace InstallerAPI.MefImpl
             catch (CompositionException compositionException)
             {
                 compositionException.HandleException(engine, errorMessage,
-                    isVerbose: getEngineLogLevelIsTrace2,
-                    showErrorDialog: getEngineLogLevelIsTrace1,
-                    writeToLog: getEngineLogLevelIsTrace);
+                    isVerbose: isTrace,
+                    showErrorDialog: isTrace,
+                    writeToLog: isTrace);
 
                 foreach (var compositionError in compositionException.Errors)
                     compositionError.Exception.HandleException(engine,
@@ -129,9 +124,9 @@ namespace InstallerAPI.MefImpl
             catch (ReflectionTypeLoadException reflectionException)
             {
                 reflectionException.HandleException(engine, errorMessage,
-                    isVerbose: getEngineLogLevelIsTrace2,
-                    showErrorDialog: getEngineLogLevelIsTrace1,
-                    writeToLog: getEngineLogLevelIsTrace);
+                    isVerbose: isTrace,
+                    showErrorDialog: isTrace,
+                    writeToLog: isTrace);
 
                 foreach (var exception in reflectionException.LoaderExceptions)
                     exception.HandleException(engine);
@@ -140,9 +135,9 @@ namespace InstallerAPI.MefImpl
             {
                 // Exceptions rejected by IsOverallHandledException propagate to the caller.
                 exception.HandleException(engine, errorMessage,
-                    isVerbose: getEngineLogLevelIsTrace2,
-                    showErrorDialog: getEngineLogLevelIsTrace1,
-                    writeToLog: getEngineLogLevelIsTrace);
+                    isVerbose: isTrace,
+                    showErrorDialog: isTrace,
+                    writeToLog: isTrace);
             }
 
             return false;
