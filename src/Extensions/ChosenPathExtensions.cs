@@ -32,20 +32,20 @@ namespace InstallerAPI.Extensions
             {
                 case RelatedOperation.None:
                 case RelatedOperation.Install:
-                    return (ChosenPath)(state == InstallationState.DetectedPresent ? chosenPath : ChosenPath.Install);
+                    return state == InstallationState.DetectedPresent ? chosenPath : ChosenPath.Install;
                 case RelatedOperation.MinorUpdate:
                 case RelatedOperation.MajorUpgrade:
-                    return (ChosenPath)(state == InstallationState.DetectedPresent ? chosenPath : ChosenPath.SelfUninstall);
+                    return state == InstallationState.DetectedPresent ? chosenPath : ChosenPath.SelfUninstall;
                 case RelatedOperation.Remove:
                     // Example: when the product is present, initial path Edit keeps chosenPath and
                     // any other initial path gives MajorUpgrade. When it is absent the result is
                     // InstallMajorUpgrade whatever the paths.
                     var chosenPathWithMajor =
-                        (ChosenPath)(initialPath == InitialPath.Edit ? chosenPath : ChosenPath.MajorUpgrade);
+                        initialPath == InitialPath.Edit ? chosenPath : ChosenPath.MajorUpgrade;
 
-                    return (ChosenPath)(state == InstallationState.DetectedPresent
+                    return state == InstallationState.DetectedPresent
                         ? chosenPathWithMajor
-                        : ChosenPath.InstallMajorUpgrade);
+                        : ChosenPath.InstallMajorUpgrade;
                 // Downgrade and Repair ignore the state and both paths.
                 case RelatedOperation.Downgrade:
                     return ChosenPath.Edit;

@@ -39,12 +39,11 @@ namespace InstallerAPI.Extensions
                 // The copy is taken inside the try, so an InvalidOperationException from
                 // enumerating the source, such as a collection changed mid-enumeration, is caught
                 // below.
-                IList<T> select0 = source.ToList();
-                var select = select0.Select(action);
+                var projection = source.ToList().Select(action);
 
                 // With closure false the projection stays deferred, so action runs only when the
                 // caller enumerates, outside this try.
-                return closure ? select.ToList() : select;
+                return closure ? projection.ToList() : projection;
             }
             catch (InvalidOperationException invalidOperationException)
             {
