@@ -33,7 +33,7 @@ namespace InstallerAPI
 
         private readonly string _logPath;
 
-        private InternalDebugLog(string assemblyName, string directory)
+        private InternalDebugLog(string logName, string directory)
         {
             _logPath = directory;
             // The invariant G pattern contains slashes and colons, which are not allowed in
@@ -41,8 +41,8 @@ namespace InstallerAPI
             var nameSuffix = DateTime.Now.ToString(@"G", CultureInfo.InvariantCulture)
                 .Replace(@"/", @"_")
                 .Replace(@":", @"_");
-            var domainFile = Thread.GetDomain()?.FriendlyName ?? @"InternalDebugLog";
-            _fileName = domainFile + @"." + assemblyName + @"." + nameSuffix + @".log";
+            var domainName = Thread.GetDomain()?.FriendlyName ?? @"InternalDebugLog";
+            _fileName = domainName + @"." + logName + @"." + nameSuffix + @".log";
         }
 
         private static string DefaultLogPath =>
@@ -51,15 +51,15 @@ namespace InstallerAPI
 
         public static InternalDebugLog GetLog(string logName, string logPath = null)
         {
-            var id = logPath ?? DefaultLogPath;
+            var directory = logPath ?? DefaultLogPath;
             // A new instance is built and its folder created on every call, even when the key is
             // already registered; GetOrAdd then returns the stored instance instead. Null comes
             // back only when creation failed.
-            var log = CreateLog(logName, id);
+            var log = CreateLog(logName, directory);
 
             return log == null
                 ? null
-                : DebugLogs.GetOrAdd(BuildLogId(logName, id), delegate { return log; });
+                : DebugLogs.GetOrAdd(BuildLogId(logName, directory), _ => log);
         }
 
         public void WriteLine(string msg = null)
@@ -72,23 +72,23 @@ namespace InstallerAPI
             WriteDebugWithoutDataLine(msg);
         }
 
-        private static string BuildLogId(string assemblyName, string directory)
+        private static string BuildLogId(string logName, string directory)
         {
-            return assemblyName + @"@" + directory;
+            return logName + @"@" + directory;
         }
 
-        private static InternalDebugLog CreateLog(string assemblyName, string directory)
+        private static InternalDebugLog CreateLog(string logName, string directory)
         {
             try
             {
-                var log = new InternalDebugLog(assemblyName, directory);
+                var log = new InternalDebugLog(logName, directory);
                 log.CreateLogsFolder();
 
                 return log;
             }
             catch (Exception exception) when (exception.IsOverallHandledException())
             {
-                TryLogToDefault($@"[CreateLog] failed for {assemblyName} in {directory}.", exception);
+                TryLogToDefault($@"[CreateLog] failed for {logName} in {directory}.", exception);
             }
 
             return null;
